@@ -68,16 +68,14 @@ public class FileManager : MonoBehaviour {
 	}
 
 	public void CreateBackup() {
-		// The "hh" format is a 12-hour clock, so names made twelve hours apart can match, and the
-		// copy overwrites with true.
-		string date = DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss");
+		string date = DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss");
 		string path = StandaloneFileBrowser.SaveFilePanel("Create Backup", backupsFolderPath, "Oculus_Settings_" + date, "bak");
 
 		if (path != string.Empty) File.Copy(oculusSettingsPath, path, true);
 	}
 
 	public void AutoBackup() {
-		string date = DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss");
+		string date = DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss");
 		string path = backupsFolderPath + "/AutoBackup_Oculus_Settings_" + date + ".bak";
 
 		File.Copy(oculusSettingsPath, path, true);
@@ -98,7 +96,7 @@ public class FileManager : MonoBehaviour {
 	}
 
 	public void ExportNodes() {
-		string date = DateTime.Now.ToString("yyyy-MM-dd_hh.mm.ss");
+		string date = DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss");
 		string path = StandaloneFileBrowser.SaveFilePanel("Save Boundary", exportsFolderPath, "boundary_" + date, "bnd");
 
         if (path == string.Empty) return;
@@ -119,9 +117,8 @@ public class FileManager : MonoBehaviour {
 			stringToWrite.AppendLine(n.z.ToString("f7"));
 		}
 
-		// Drops the trailing line break left by AppendLine; taking two characters assumes a
-		// two-character newline such as "\r\n".
-		stringToWrite.Remove(stringToWrite.Length - 2, 2);
+		// Drops the trailing line break left by AppendLine.
+		stringToWrite.Remove(stringToWrite.Length - Environment.NewLine.Length, Environment.NewLine.Length);
 
 		File.WriteAllText(path, stringToWrite.ToString());
 	}
