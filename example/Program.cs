@@ -112,18 +112,20 @@ public static class Program {
 				}
 				break;
 			case "drag":
-				Engine.Send(Target(), "OnMouseDown");
+				GameObject dragged = Target();
+				Engine.Send(dragged, "OnMouseDown");
 				Input.mousePosition = new Vector3(float.Parse(a[2]), float.Parse(a[3]), 0);
-				Engine.Send(Target(), "OnMouseDrag");
-				Engine.Send(Target(), "OnMouseUp");
+				Engine.Send(dragged, "OnMouseDrag");
+				Engine.Send(dragged, "OnMouseUp");
 				break;
 			case "key":
 				foreach (string key in a.Skip(1)) Input.keys.Add(Enum.Parse<KeyCode>(key));
 				break;
 			case "move":
 				double halfYaw = double.Parse(a[5]) * Math.PI / 360;
-				Target().transform.position = Point(2);
-				Target().transform.rotation = new Quaternion(0, (float)Math.Sin(halfYaw), 0, (float)Math.Cos(halfYaw));
+				Transform moved = Target().transform;
+				moved.position = Point(2);
+				moved.rotation = new Quaternion(0, (float)Math.Sin(halfYaw), 0, (float)Math.Cos(halfYaw));
 				break;
 			case "hmd":
 				OVRPlugin.positionTracked = a[1] == "on";
