@@ -91,7 +91,8 @@ public class JobTests {
 		File.Copy(Database, folder + "old.bak");
 		Sqlite3(folder + "old.bak", "UPDATE nodes SET x = 9 WHERE id = 0;");
 
-		string output = Run("click Restore\n" + folder + "old.bak\nYes\nwait 1\nkey Escape\nshow\nwait 5\nkey Escape\nshow\n", service);
+		// The drag before the restore leaves an undo state, which the restore clears.
+		string output = Run("drag Corner1 800 440\nclick Restore\n" + folder + "old.bak\nYes\nwait 1\nkey LeftControl Z\nkey Escape\nshow\nwait 5\nkey Escape\nshow\n", service);
 
 		Assert.Equal(File.ReadAllBytes(folder + "old.bak"), File.ReadAllBytes(Database));
 		Assert.Single(Directory.GetFiles(Backups, "AutoBackup_*.bak"));
