@@ -170,7 +170,7 @@ public class FileManager : MonoBehaviour {
 	/// </summary>
 	public void ApplyBoundary(string backupPath = "") {
 		try {
-			ServiceController serviceController = new ServiceController("OVRService");
+			using ServiceController serviceController = new ServiceController("OVRService");
 
 			if (serviceController.Status == ServiceControllerStatus.Stopped) {
 				// With the service already stopped the file can be replaced directly, without a
@@ -216,13 +216,16 @@ public class FileManager : MonoBehaviour {
 					// Extra wait after the stop, before the database file is overwritten.
 					Thread.Sleep(1000);
 
-					if (backupPath != string.Empty) File.Copy(backupPath, oculusSettingsPath, true);
-					else SQLManager.Instance.WriteDB(oculusSettingsPath);
+					// The service is started again even when the write fails.
+					try {
+						if (backupPath != string.Empty) File.Copy(backupPath, oculusSettingsPath, true);
+						else SQLManager.Instance.WriteDB(oculusSettingsPath);
+					} finally {
+						Thread.Sleep(500);
 
-					Thread.Sleep(500);
-
-					serviceController.Start();
-					serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(15));
+						serviceController.Start();
+						serviceController.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(15));
+					}
 
 					Thread.Sleep(500);
 
@@ -235,6 +238,8 @@ public class FileManager : MonoBehaviour {
                 }
 			}
 		} catch (Exception) {
+			allowQuit = true;
+
             ShowDialogError("Error trying to save Oculus settings.\n\nAre you running Guardian Boundary Editor as administrator?\n\nIs the Oculus client correctly installed?");
         }
 	}

@@ -81,7 +81,7 @@ public class TouchManager : MonoBehaviour
     void AddMarker(Vector3 position)
     {
         Transform marker = Instantiate(markerPrefab, trackingAnchor);
-        marker.position = position;
+        marker.localPosition = position;
         markers.Enqueue(marker);
     }
 

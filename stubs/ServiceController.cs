@@ -6,7 +6,7 @@ using System;
 namespace System.ServiceProcess {
 	public enum ServiceControllerStatus { Stopped = 1, Running = 4 }
 
-	public class ServiceController {
+	public class ServiceController : IDisposable {
 		readonly string name;
 
 		public ServiceController(string name) {
@@ -24,6 +24,9 @@ namespace System.ServiceProcess {
 		public void Start() {
 			Status = ServiceControllerStatus.Running;
 			Console.WriteLine(name + " started");
+		}
+
+		public void Dispose() {
 		}
 
 		public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout) {

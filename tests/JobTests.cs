@@ -102,6 +102,14 @@ public class JobTests {
 		Assert.EndsWith("Quit.\n", output);
 	}
 
+	[Fact]
+	public void FailedRestoreStartsTheServiceAgainAndLetsQuit() {
+		string output = Run("click Restore\n" + folder + "gone.bak\nYes\nkey Escape\nshow\n");
+
+		Assert.Contains("OVRService stopped\nOVRService started\n[Error]", output);
+		Assert.EndsWith("Quit.\n", output);
+	}
+
 	// Job 4 and job 5: export the boundary, and import it again.
 	[Fact]
 	public void ExportWritesNodesThenCornersAndImportReadsThemBack() {
@@ -194,11 +202,11 @@ public class JobTests {
 	// Job 11: hand controllers and markers.
 	[Fact]
 	public void HandsFollowTheControllersAndMarkersComeAndGo() {
-		string output = Run("hand LTouch 1 2 3\nshow LeftHand\nhmd on\npress Three\nshow LeftHand\nshow RightHand\nshow Anchor\npress Two\nshow Anchor\n");
+		string output = Run("move Anchor 0 0 5 0\nhand LTouch 1 2 3\nshow LeftHand\nhmd on\npress Three\nshow LeftHand\nshow RightHand\nshow Anchor\npress Two\nshow Anchor\n");
 
 		Assert.Equal(new[] { "  SpriteRenderer.sprite: Idle", "  SpriteRenderer.sprite: Tracked", "  SpriteRenderer.sprite: Occluded" }, Lines(output, "  SpriteRenderer.sprite"));
-		Assert.Contains("LeftHand active, position (1.00, 0.00, 3.00)", output);
-		Assert.Equal(new[] { "  child Marker(Clone), position (1.00, 0.00, 3.00)" }, Lines(output, "  child Marker"));
+		Assert.Contains("LeftHand active, position (1.00, 0.00, 8.00)", output);
+		Assert.Equal(new[] { "  child Marker(Clone), position (1.00, 0.00, 8.00)" }, Lines(output, "  child Marker"));
 	}
 
 	// Job 12: the view follows the head.
