@@ -254,7 +254,7 @@ public class FileManager : MonoBehaviour {
 
 		taskDialog.Buttons.Add(new TaskDialogButton(ButtonType.Ok));
 
-		TaskDialogButton dialogResult = taskDialog.ShowDialog(new SFB.WindowWrapper(GetActiveWindow()));
+		taskDialog.ShowDialog(new SFB.WindowWrapper(GetActiveWindow()));
 
 		taskDialog.Dispose();
 	}
@@ -286,7 +286,7 @@ public class FileManager : MonoBehaviour {
 
 		taskDialog.Buttons.Add(new TaskDialogButton(ButtonType.Ok));
 
-		TaskDialogButton dialogResult = taskDialog.ShowDialog(new SFB.WindowWrapper(GetActiveWindow()));
+		taskDialog.ShowDialog(new SFB.WindowWrapper(GetActiveWindow()));
 
 		taskDialog.Dispose();
 	}
