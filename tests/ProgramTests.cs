@@ -9,7 +9,7 @@ using Xunit;
 /// stubs/settings.sql, and feeds its command loop a script. The tests run one after another: they
 /// share the program's Backups and Exports folders.
 /// </summary>
-public class JobTests {
+public class ProgramTests {
 	const string SampleNodes = "nodes: (-2.00, 0.01, -2.00) (0.00, 0.01, -2.50) (2.00, 0.01, -2.00) (2.50, 0.01, 0.00) (2.00, 0.01, 2.00) (-2.00, 0.01, 2.00) (-2.50, 0.01, 0.00)";
 	const string SampleCorners = "corners: (-1.50, 0.01, -1.00) (1.50, 0.01, -1.00) (-1.50, 0.01, 1.00) (1.50, 0.01, 1.00)";
 	const string FiveNodes = "-3|-3\n0|-4\n3|-3\n3|3\n-3|3\n-1|-1\n1|-1\n-1|1\n1|1";
@@ -18,7 +18,7 @@ public class JobTests {
 	readonly string folder = Directory.CreateTempSubdirectory().FullName + "/";
 	string Database => folder + "\\Oculus\\sessions\\_oaf\\data.sqlite";
 
-	public JobTests() {
+	public ProgramTests() {
 		Sqlite3(Database, File.ReadAllText(AppContext.BaseDirectory + "settings.sql"));
 		if (Directory.Exists(Backups)) Directory.Delete(Backups, true);
 	}
@@ -55,7 +55,7 @@ public class JobTests {
 		return output.Split('\n').Where(l => l.StartsWith(start)).ToArray();
 	}
 
-	// Job 1: load the boundary at start.
+	// Load the boundary at start.
 	[Fact]
 	public void StartShowsTheDatabasesBoundaryWithTheCameraOverIt() {
 		string output = Run("show\n");
@@ -73,7 +73,7 @@ public class JobTests {
 		Assert.Contains("nodes: \n", output);
 	}
 
-	// Job 2: create a backup.
+	// Create a backup.
 	[Fact]
 	public void BackupCopiesTheDatabaseAndAnEmptyPathCancels() {
 		string output = Run("click Backup\n" + folder + "copy.bak\nclick Backup\n\n");
@@ -83,7 +83,7 @@ public class JobTests {
 		Assert.Equal(2, output.Count(c => c == '\n'));
 	}
 
-	// Job 3, and job 8's cancelled quit: a restart blocks quitting for five seconds.
+	// Restore, and the cancelled quit: a restart blocks quitting for five seconds.
 	[Theory]
 	[InlineData("Running")]
 	[InlineData("Stopped")]
@@ -110,7 +110,7 @@ public class JobTests {
 		Assert.EndsWith("Quit.\n", output);
 	}
 
-	// Job 4 and job 5: export the boundary, and import it again.
+	// Export the boundary, and import it again.
 	[Fact]
 	public void ExportWritesNodesThenCornersAndImportReadsThemBack() {
 		string output = Run("click Export\n" + folder + "b.bnd\nclick Import\n" + folder + "b.bnd\nshow\n");
@@ -132,7 +132,7 @@ public class JobTests {
 		Assert.Contains(SampleNodes + "\n" + SampleCorners, output);
 	}
 
-	// Job 6: apply the boundary.
+	// Apply the boundary.
 	[Theory]
 	[InlineData("Running")]
 	[InlineData("Stopped")]
@@ -155,7 +155,7 @@ public class JobTests {
 		Assert.False(Directory.Exists(Backups) && Directory.GetFiles(Backups).Any());
 	}
 
-	// Job 7: undo and redo.
+	// Undo and redo.
 	[Fact]
 	public void UndoAndRedoGoThroughTheCornerDrags() {
 		string[] corners = Lines(Run("show\ndrag Corner1 800 440\nshow\ndrag Corner2 500 300\nshow\n" +
@@ -165,7 +165,7 @@ public class JobTests {
 		Assert.Equal(new[] { corners[1], corners[0], corners[0], corners[1] }, corners.Skip(3));
 	}
 
-	// Job 8: quit.
+	// Quit.
 	[Fact]
 	public void EscapeQuits() {
 		string output = Run("key Escape\nshow\n");
@@ -173,7 +173,7 @@ public class JobTests {
 		Assert.Equal("Quit.\n", output);
 	}
 
-	// Job 9: drag the play-area corners.
+	// Drag the play-area corners.
 	[Fact]
 	public void HoveredCornerIsHighlightedAndDraggedUnderTheMouse() {
 		string output = Run("hover Corner1\nshow Corner1\nhover\nshow Corner1\ndrag Corner1 800 440\nshow Corner1\n");
@@ -189,7 +189,7 @@ public class JobTests {
 		Assert.Contains("corners: (-0.96, 0.01, -1.00) (1.50, 0.01, -1.00) (-0.96, 0.01, -0.66) (1.50, 0.01, -0.66)", output);
 	}
 
-	// Job 10: tooltips.
+	// Tooltips.
 	[Fact]
 	public void TooltipAndHandCursorShowWhileOverAButton() {
 		string output = Run("hover Export\nshow Tooltip\nshow\nhover Import\nshow Tooltip\nhover\nshow Tooltip\nshow\n");
@@ -199,7 +199,7 @@ public class JobTests {
 		Assert.Equal(new[] { "cursor: Hand", "cursor: default" }, Lines(output, "cursor:"));
 	}
 
-	// Job 11: hand controllers and markers.
+	// Hand controllers and markers.
 	[Fact]
 	public void HandsFollowTheControllersAndMarkersComeAndGo() {
 		string output = Run("move Anchor 0 0 5 0\nhand LTouch 1 2 3\nshow LeftHand\nhmd on\npress Three\nshow LeftHand\nshow RightHand\nshow Anchor\npress Two\nshow Anchor\n");
@@ -209,7 +209,7 @@ public class JobTests {
 		Assert.Equal(new[] { "  child Marker(Clone), position (1.00, 0.00, 8.00)" }, Lines(output, "  child Marker"));
 	}
 
-	// Job 12: the view follows the head.
+	// The view follows the head.
 	[Fact]
 	public void ViewTakesTheHeadsPositionAndEasesTowardItsRotation() {
 		string output = Run("move Head 1 2 3 90\nshow View\nwait 1\nshow View\n");
@@ -217,7 +217,7 @@ public class JobTests {
 		Assert.Equal(new[] { "View active, position (1.00, 2.00, 3.00), rotation (0.000, 0.014, 0.000, 1.000)", "View active, position (1.00, 2.00, 3.00), rotation (0.000, 0.488, 0.000, 0.873)" }, Lines(output, "View"));
 	}
 
-	// Job 13: open a text file.
+	// Open a text file.
 	[Fact]
 	public void OpenFileShowsTheFilesTextAndCancelLeavesIt() {
 		string output = Run("click OpenFile\n" + WriteFile("a.txt", "hello") + "\nclick OpenFile\n\nshow Output\n");
